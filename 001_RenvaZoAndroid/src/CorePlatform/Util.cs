@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Net.Http;
 using System.IO;
 using System.Threading.Tasks;
 using Android.App;
@@ -252,12 +253,13 @@ namespace RenvaZo.Android.CorePlatform
             catch (WebException e)
             {
                 // WebException status names are matched as substrings; other statuses end without
-                // any message to the user.
+                // any message to the user. .NET reports a refused connection as UnknownError, with
+                // HttpRequestError.ConnectionError inside.
                 if (e.Status.ToString().Contains("Protocol"))
                 {
                     Toast.MakeText(Application.Context, trans.GetString("Error_PrintError"), ToastLength.Long).Show();
                 }
-                if (e.Status.ToString().Contains("ConnectFailure"))
+                if (e.Status.ToString().Contains("ConnectFailure") || (e.InnerException as HttpRequestException)?.HttpRequestError == HttpRequestError.ConnectionError)
                 {
                     Toast.MakeText(Application.Context, trans.GetString("Error_NoConnection"), ToastLength.Long).Show();
                 }
