@@ -37,21 +37,24 @@ namespace Android.App
         public void SetContentView(View view)
         {
             ContentView = view;
-            var views = new List<View> { view };
             if (view is LinearLayout layout)
             {
-                views.Clear();
                 for (int i = 0; i < layout.ChildCount; i++)
                 {
-                    views.Add(layout.GetChildAt(i));
+                    ShowView(layout.GetChildAt(i));
                 }
             }
-            foreach (var shown in views)
+            else
             {
-                if (shown is TextView text)
-                {
-                    Host.Show(shown.GetType().Name + ": " + text.Text);
-                }
+                ShowView(view);
+            }
+        }
+
+        private static void ShowView(View view)
+        {
+            if (view is TextView text)
+            {
+                Host.Show(view.GetType().Name + ": " + text.Text);
             }
         }
 
