@@ -105,8 +105,8 @@ namespace RenvaZo.Tests
             cookies.UpdateCookie("=z;a=1; HttpOnly; t=x=y");
             cookies.UpdateCookie("A=2");
 
-            Assert.Equal("a=1;t=x=y;", cookies.GetAllCookies());
-            Assert.Equal("1", cookies.GetCookie("A"));
+            Assert.Equal("a=2;t=x=y;", cookies.GetAllCookies());
+            Assert.Equal("2", cookies.GetCookie("A"));
             Assert.True(cookies.ContainsCookie("T"));
             Assert.False(cookies.ContainsCookie("HttpOnly"));
             Assert.False(cookies.ContainsCookieNameStartingWith("T", out _));

@@ -26,14 +26,14 @@ namespace RenvaZo.Tests
             Session.sess.CurrentCulture = "en";
             var vm = new SignViewModel();
             var raised = new List<string>();
-            vm.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            Constants.Sent = null;
+            vm.PropertyChanged += (s, e) => raised.Add(e.PropertyName + " " + Constants.Sent);
 
             vm.SetLanguage(lang);
 
             Assert.Equal(recipient, vm.RecipientLabel);
             Assert.Equal((lcid, lang), (Session.sess.CurrentLanguage, Session.sess.CurrentCulture));
-            Assert.Equal(new[] { "Language" }, raised);
-            Assert.Equal(sent, Constants.Sent);
+            Assert.Equal(new[] { "Language " + sent }, raised);
         }
 
         [Fact]

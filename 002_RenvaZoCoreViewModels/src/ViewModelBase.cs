@@ -49,11 +49,12 @@ namespace RenvaZo.Core.ViewModels {
                 // Must be stored before SetupControls and the status texts, because
                 // getLocalizedString reads it to pick the resource culture.
                 Session.sess.CurrentCulture = lang;
-                SetupControls();
-                OnPropertyChanged(LanguageProperty);
-                // Shared status texts in Constants are refreshed so they follow the new language.
+                // Shared status texts in Constants are refreshed first, so controls and listeners
+                // see them in the new language.
                 Constants.Sent = getLocalizedString("Message_Status_Sent");
                 Constants.SentCorres = getLocalizedString("Message_Status_SentCorres");
+                SetupControls();
+                OnPropertyChanged(LanguageProperty);
             } else {
                 throw new AppException("Unsuported Language");
             }

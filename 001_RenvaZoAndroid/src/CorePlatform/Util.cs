@@ -231,7 +231,7 @@ namespace RenvaZo.Android.CorePlatform
                 progress = new ProgressDialog(activity);
                 progress.SetMessage(trans.GetString("Misc_Downloading"));
                 progress.Show();
-                WebClient webClient = new WebClient();
+                using WebClient webClient = new WebClient();
                 webClient.Headers.Add("Cookie", CookieManager.Instance.GetCookie(url));
                 webClient.Headers.Add("Api-Key", "YOUR_API_KEY");
                 // The blocking download runs on a worker thread so the progress dialog stays
@@ -266,6 +266,7 @@ namespace RenvaZo.Android.CorePlatform
             }
             catch (JavaException)
             {
+                Toast.MakeText(Application.Context, trans.GetString("Error_PrintError"), ToastLength.Long).Show();
             }
             finally
             {

@@ -48,12 +48,8 @@ namespace RenvaZo.Android.Login
                     // Only the first '=' splits, so "t=a=b" stores name "t" with value "a=b".
                     var value = cookieValue.Substring(seperatorIndex + 1, cookieValue.Length - (seperatorIndex + 1)).Trim();
 
-                    // The first value stored for a name is kept; later values are ignored until
-                    // ClearCookies.
-                    if (!_cookieDictionary.ContainsKey(name))
-                    {
-                        _cookieDictionary.Add(name, value);
-                    }
+                    // A later value for a stored name replaces the earlier one.
+                    _cookieDictionary[name] = value;
                 }
             }
         }
