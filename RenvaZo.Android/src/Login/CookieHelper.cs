@@ -38,15 +38,15 @@ namespace RenvaZo.Android.Login
             var cookieValues = cookie.Split(';');
             foreach (var cookieValue in cookieValues)
             {
-                var seperatorIndex = cookieValue.IndexOf('=');
+                var separatorIndex = cookieValue.IndexOf('=');
 
                 // Parts without '=' or with an empty name, such as "HttpOnly" or "=x", are
                 // skipped; "Path=/" is stored like a cookie.
-                if (seperatorIndex > 0)
+                if (separatorIndex > 0)
                 {
-                    var name = cookieValue.Substring(0, seperatorIndex).Trim();
+                    var name = cookieValue.Substring(0, separatorIndex).Trim();
                     // Only the first '=' splits, so "t=a=b" stores name "t" with value "a=b".
-                    var value = cookieValue.Substring(seperatorIndex + 1, cookieValue.Length - (seperatorIndex + 1)).Trim();
+                    var value = cookieValue.Substring(separatorIndex + 1, cookieValue.Length - (separatorIndex + 1)).Trim();
 
                     // A later value for a stored name replaces the earlier one.
                     _cookieDictionary[name] = value;
