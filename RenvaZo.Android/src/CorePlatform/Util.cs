@@ -218,7 +218,6 @@ namespace RenvaZo.Android.CorePlatform
         public async static void DownloadAndOpenPdf(Activity activity, string url, string name = "")
         {
             ProgressDialog progress = null;
-            var trans = new Translate();
             // ExternalCacheDir is null when external storage is unavailable; this line is outside
             // the try, so the exception reaches the caller.
             string path = Application.Context.ExternalCacheDir.Path;
@@ -229,7 +228,7 @@ namespace RenvaZo.Android.CorePlatform
             try
             {
                 progress = new ProgressDialog(activity);
-                progress.SetMessage(trans.GetString("Misc_Downloading"));
+                progress.SetMessage(Trans.GetString("Misc_Downloading"));
                 progress.Show();
                 using WebClient webClient = new WebClient();
                 webClient.Headers.Add("Cookie", CookieManager.Instance.GetCookie(url));
@@ -257,16 +256,16 @@ namespace RenvaZo.Android.CorePlatform
                 // HttpRequestError.ConnectionError inside.
                 if (e.Status.ToString().Contains("Protocol"))
                 {
-                    Toast.MakeText(Application.Context, trans.GetString("Error_PrintError"), ToastLength.Long).Show();
+                    Toast.MakeText(Application.Context, Trans.GetString("Error_PrintError"), ToastLength.Long).Show();
                 }
                 if (e.Status.ToString().Contains("ConnectFailure") || (e.InnerException as HttpRequestException)?.HttpRequestError == HttpRequestError.ConnectionError)
                 {
-                    Toast.MakeText(Application.Context, trans.GetString("Error_NoConnection"), ToastLength.Long).Show();
+                    Toast.MakeText(Application.Context, Trans.GetString("Error_NoConnection"), ToastLength.Long).Show();
                 }
             }
             catch (JavaException)
             {
-                Toast.MakeText(Application.Context, trans.GetString("Error_PrintError"), ToastLength.Long).Show();
+                Toast.MakeText(Application.Context, Trans.GetString("Error_PrintError"), ToastLength.Long).Show();
             }
             finally
             {
