@@ -207,13 +207,13 @@ namespace RenvaZo.Core.ViewModels
         
         if (CurrentMessage.Links.Attachment != null)
         {
-          attachments.AddRange(CurrentMessage.Links.Attachment.Where<Attachment>((att) => bool.Parse(att.SigningLocked) && bool.Parse(att.SignedByDefault)));
+          attachments.AddRange(CurrentMessage.Links.Attachment.Where((att) => bool.Parse(att.SigningLocked) && bool.Parse(att.SignedByDefault)));
         }
 
         if (CurrentMessage.Links.Form != null)
         {
-          attachments.AddRange(CurrentMessage.Links.Form.Where<Form>((form) => bool.Parse(form.SigningLocked) && bool.Parse(form.SignedByDefault))
-            .Select<Form, Attachment>((form) => new Attachment {Name = form.Name, Href = CurrentMessage.Links.Print.Href, Mimetype = "application/pdf"}));
+          attachments.AddRange(CurrentMessage.Links.Form.Where((form) => bool.Parse(form.SigningLocked) && bool.Parse(form.SignedByDefault))
+            .Select((form) => new Attachment {Name = form.Name, Href = CurrentMessage.Links.Print.Href, Mimetype = "application/pdf"}));
         }
 
         return attachments;
@@ -229,13 +229,13 @@ namespace RenvaZo.Core.ViewModels
 
         if (CurrentMessage.Links.Attachment != null)
         {
-          attachments.AddRange(CurrentMessage.Links.Attachment.Where<Attachment>((att) => bool.Parse(att.SigningLocked) && !bool.Parse(att.SignedByDefault)));
+          attachments.AddRange(CurrentMessage.Links.Attachment.Where((att) => bool.Parse(att.SigningLocked) && !bool.Parse(att.SignedByDefault)));
         }
 
         if (CurrentMessage.Links.Form != null)
         {
-          attachments.AddRange(CurrentMessage.Links.Form.Where<Form>((form) => bool.Parse(form.SigningLocked) && !bool.Parse(form.SignedByDefault))
-            .Select<Form, Attachment>((form) => new Attachment { Name = form.Name, Href = CurrentMessage.Links.Print.Href, Mimetype = "application/pdf" }));
+          attachments.AddRange(CurrentMessage.Links.Form.Where((form) => bool.Parse(form.SigningLocked) && !bool.Parse(form.SignedByDefault))
+            .Select((form) => new Attachment { Name = form.Name, Href = CurrentMessage.Links.Print.Href, Mimetype = "application/pdf" }));
         }
 
         return attachments;
