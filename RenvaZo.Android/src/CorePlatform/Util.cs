@@ -36,7 +36,7 @@ namespace RenvaZo.Android.CorePlatform
         /// Turns an AppException into a toast or a dialog; dialogs need a live Activity, while
         /// toasts use the application context.
         /// </summary>
-        public static void HandleAppException(AppException appException, Activity a)
+        public static void HandleAppException(AppException appException, Activity activity)
         {
             string msg = string.Empty;
             // Status codes are compared as enum-style names, so the check depends on the exact
@@ -69,7 +69,7 @@ namespace RenvaZo.Android.CorePlatform
                                 break;
                         }
                         msg = string.Format(Trans.GetString("Error_InsufficientAuthorization"), reqLevelReadable);
-                        var builder = new AlertDialog.Builder(a);
+                        var builder = new AlertDialog.Builder(activity);
                         builder.SetMessage(msg);
                         builder.SetPositiveButton("OK", delegate
                         {
@@ -85,7 +85,7 @@ namespace RenvaZo.Android.CorePlatform
                         {
                             // Cancel finishes the calling activity, because it cannot continue
                             // without the required access.
-                            a.Finish();
+                            activity.Finish();
                         });
                         builder.Show();
                     }
@@ -133,7 +133,7 @@ namespace RenvaZo.Android.CorePlatform
             else if (appException.HttpStatusCode == "Forbidden")
             {
                 msg = Trans.GetString("Error_MissingConsent");
-                var builder = new AlertDialog.Builder(a);
+                var builder = new AlertDialog.Builder(activity);
                 builder.SetMessage(msg);
                 builder.SetPositiveButton("OK", delegate
                 {
@@ -144,7 +144,7 @@ namespace RenvaZo.Android.CorePlatform
                 });
                 builder.SetNegativeButton(Trans.GetString("Misc_Cancel"), delegate
                 {
-                    a.Finish();
+                    activity.Finish();
                 });
                 builder.Show();
             }
